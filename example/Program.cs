@@ -44,6 +44,8 @@ public static class Program
         GameObject target = words.Length > 1 ? GameObject.Find(words[1]) : null;
         MonoBehaviour script = target?.GetComponent<MonoBehaviour>();
         MethodInfo method = words.Length > 2 ? script?.GetType().GetMethod(words[2]) : null;
+        Scrollbar slider = target?.GetComponent<Scrollbar>();
+        IncrementedIndex rider = UnityEngine.Object.FindObjectOfType<IncrementedIndex>();
         string command = words.Length > 0 ? words[0] : "";
         if (command == "click" && method != null)
         {
@@ -55,13 +57,13 @@ public static class Program
             Engine.Hold(Enum.Parse<KeyCode>(words[1]));
             Engine.Frame();
         }
-        else if (command == "slide" && target?.GetComponent<Scrollbar>() != null && words.Length > 2)
+        else if (command == "slide" && slider != null && words.Length > 2)
         {
-            target.GetComponent<Scrollbar>().value = float.Parse(words[2], CultureInfo.InvariantCulture);
+            slider.value = float.Parse(words[2], CultureInfo.InvariantCulture);
         }
-        else if (command == "enter" && target != null && UnityEngine.Object.FindObjectOfType<IncrementedIndex>() != null)
+        else if (command == "enter" && target != null && rider != null)
         {
-            Engine.Ride(UnityEngine.Object.FindObjectOfType<IncrementedIndex>().gameObject, target);
+            Engine.Ride(rider.gameObject, target);
         }
         else if (command == "wait" && words.Length > 1)
         {
