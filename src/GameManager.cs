@@ -115,9 +115,9 @@ public class GameManager : MonoBehaviour
         //////////LEVEL FAILED//////////
         if (failure)
         {
-            Admob.Instance().removeBanner("defaultBanner");
             if (AD_Bool2 && PlayerPrefs.GetInt("ADSUNLOCK") != 1)
             {
+                Admob.Instance().removeBanner("defaultBanner");
                 Admob.Instance().showBannerRelative(new AdSize(660, 120), AdPosition.BOTTOM_CENTER, 0, "defaultBanner");
                 UnityFirst();
             }
@@ -140,7 +140,7 @@ public class GameManager : MonoBehaviour
         ///////TIMER//////////
         if (!pauseTrue)
         {
-            // The countdown is held as minutes plus seconds. When seconds drop below 0 they wrap
+            // The countdown is held as minutes plus seconds. When seconds reach 0 they wrap
             // to 60 and one minute is taken off. When minutes drop below 0 both are clamped to 0
             // and the level fails.
             if (seconds > 0)
@@ -148,7 +148,7 @@ public class GameManager : MonoBehaviour
                 seconds -= Time.deltaTime;
 
             }
-            if (seconds < 0)
+            if (seconds <= 0)
             {
                 seconds = 60f;
                 minutes -= 1;
@@ -159,7 +159,7 @@ public class GameManager : MonoBehaviour
                 seconds = 0;
                 failTimer = true;
             }
-            string formattedSeconds = string.Format("{1:00}", minutes, seconds);
+            string formattedSeconds = string.Format("{0:00}:{1:00}", minutes, seconds);
             timerText.text = formattedSeconds;
 
 
@@ -167,9 +167,9 @@ public class GameManager : MonoBehaviour
         // A completion reached before time runs out wins over the timer failure.
         if (failTimer && !completion)
         {
-            Admob.Instance().removeBanner("defaultBanner");
             if (AD_Bool2 && PlayerPrefs.GetInt("ADSUNLOCK") != 1)
             {
+                Admob.Instance().removeBanner("defaultBanner");
                 Admob.Instance().showBannerRelative(new AdSize(660, 120), AdPosition.BOTTOM_CENTER, 0, "defaultBanner");
                 UnityFirst();
             }

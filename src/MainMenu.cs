@@ -89,8 +89,8 @@ public class MainMenu : MonoBehaviour
         }
 
 
-        // loadingOn is set by GameManager Home/Next before loading this scene. It stays true for
-        // the 5 seconds until load() clears it.
+        // loadingOn is set by GameManager Home/Next before loading this scene. It is cleared once
+        // load() starts, so the interstitial and the 5-second loading screen come once.
         if (loadingOn)
         {
             Admob.Instance().removeBanner("defaultBanner");
@@ -102,6 +102,7 @@ public class MainMenu : MonoBehaviour
 
             }
             StartCoroutine(load());
+            loadingOn = false;
 
         }
 

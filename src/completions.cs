@@ -31,13 +31,13 @@ public class completions : MonoBehaviour
     {
         if (col.gameObject.tag == "Success")
         {
-			// Unlocking and analytics run only with the ad attempt, so they share its condition:
-			// skipped when ADSUNLOCK is 1 or after an ad has shown.
+			// The ad is skipped when ADSUNLOCK is 1 or after an ad has shown; unlocking and
+			// analytics run on every completion.
 			if (Ad_Bool && PlayerPrefs.GetInt ("ADSUNLOCK") != 1)
 			{
 				HeyzapFirst();
-				completestuf ();
 			}
+			completestuf ();
 
             GameManager.completion = true;
             flares.SetActive(true);
@@ -69,8 +69,7 @@ public class completions : MonoBehaviour
 
     /// <summary>
     /// Tries the ad networks in order and shows only the first one ready. Ad_Bool is cleared only
-    /// when an ad shows, so if none is ready, the next Success trigger tries again and reruns
-    /// completestuf.
+    /// when an ad shows, so if none is ready, the next Success trigger tries again.
     /// </summary>
     void HeyzapFirst()
     {

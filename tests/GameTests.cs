@@ -208,8 +208,10 @@ public class GameTests
         Assert.Equal("Main", Application.loadedLevelName);
         Engine.Run(4.9f);
         Assert.True(menu.loading_Screen.activeSelf);
+        Admob.Instance().loadInterstitial();
         Engine.Run(0.2f);
         Assert.False(menu.loading_Screen.activeSelf);
+        Assert.Equal(1, Ads());
 
         Open("level2");
         Engine.Press(GameManager.Rs.OnNextClick);
@@ -244,7 +246,7 @@ public class GameTests
         Assert.False(manager.instructionPanel.activeSelf);
         Assert.True(manager.objsToFalse.All(o => o.activeSelf));
         Engine.Run(1);
-        Assert.Equal("29", manager.timerText.text);
+        Assert.Equal("01:29", manager.timerText.text);
     }
 
     [Fact]
@@ -253,14 +255,22 @@ public class GameTests
         Open("level2");
         GameManager manager = GameManager.Rs;
         Engine.Run(1);
-        Assert.Equal("29", manager.timerText.text);
+        Assert.Equal("01:29", manager.timerText.text);
         Engine.Run(30);
         Assert.Equal(0, manager.minutes);
-        Assert.Equal("59", manager.timerText.text);
+        Assert.Equal("00:59", manager.timerText.text);
         Assert.False(manager.levelFailMenu.activeSelf);
         Engine.Run(60);
         Assert.True(manager.levelFailMenu.activeSelf);
         Assert.Equal(0.0001f, Time.timeScale);
+        Engine.Run(1);
+        Assert.Equal("660x120 BOTTOM_CENTER", Banner());
+
+        Open("level2");
+        manager = GameManager.Rs;
+        manager.seconds = 0;
+        Engine.Run(1);
+        Assert.Equal("00:59", manager.timerText.text);
 
         Open("level2");
         manager = GameManager.Rs;
@@ -319,6 +329,7 @@ public class GameTests
         Assert.True(GameManager.Rs.levelFailMenu.activeSelf);
         Assert.Equal(1, Engine.Output.Count(l => l.StartsWith("analytics: LevelFail")));
         Assert.Equal(1, Ads());
+        Assert.Equal("660x120 BOTTOM_CENTER", Banner());
     }
 
     [Fact]
@@ -434,6 +445,7 @@ public class GameTests
         Engine.Press(GameManager.Rs.OnPauseClick);
         Engine.Press(GameManager.Rs.OnResumeClick);
         Park();
+        Assert.Equal(2, PlayerPrefs.GetInt("Unlocklevel2"));
         Engine.Run(6);
         GameManager.failure = true;
         Engine.Run(1);
