@@ -33,7 +33,7 @@ public class GameManager : MonoBehaviour
     public int coins;
 
 
-    public static GameManager Rs;
+    public static GameManager Instance;
     /// <summary>
     /// Each flag allows one full-screen ad per scene. AD_Bool1 covers pause and complete, AD_Bool2
     /// covers fail. Once an ad is attempted, the flag is cleared even if nothing was ready.
@@ -77,7 +77,7 @@ public class GameManager : MonoBehaviour
         {
             pauseTrue = false;
         }
-        Rs = this;
+        Instance = this;
         coinss = true;
         completion = false;
         failure = false;

@@ -56,7 +56,7 @@ public class completions : MonoBehaviour
 
         if (col.gameObject.tag == "FallObject")
         {
-            GameManager.Rs.RESpawn();
+            GameManager.Instance.RESpawn();
             counter = counter + 1;
             // The check is for exactly 3, so failure is set once, on the third fall. The counter
             // is never reset in this class.

@@ -93,7 +93,7 @@ public class GameTests
         Advertisement.ready = unity;
         HZInterstitialAd.available = heyzap;
         Engine.Output.Clear();
-        Engine.Press(() => end(GameManager.Rs));
+        Engine.Press(() => end(GameManager.Instance));
         Engine.Frame();
         return Assert.Single(Engine.Output, l => l.StartsWith("ad: "));
     }
@@ -202,7 +202,7 @@ public class GameTests
     public void HomeAndNextShowTheLoadingScreenForFiveSeconds()
     {
         Open("level2");
-        Engine.Press(GameManager.Rs.OnHomeClick);
+        Engine.Press(GameManager.Instance.OnHomeClick);
         Engine.Frame();
         MainMenu menu = Script<MainMenu>();
         Assert.Equal("Main", Application.loadedLevelName);
@@ -214,7 +214,7 @@ public class GameTests
         Assert.Equal(1, Ads());
 
         Open("level2");
-        Engine.Press(GameManager.Rs.OnNextClick);
+        Engine.Press(GameManager.Instance.OnNextClick);
         Engine.Frame();
         levelSelection selection = Script<levelSelection>();
         Assert.True(selection.loading_Screen.activeSelf);
@@ -233,7 +233,7 @@ public class GameTests
     {
         PlayerPrefs.SetInt("Player", player);
         Open("level1");
-        GameManager manager = GameManager.Rs;
+        GameManager manager = GameManager.Instance;
         Engine.Run(1);
         Assert.True(Body(picked).isKinematic);
         Assert.True(Body(other).isKinematic);
@@ -253,7 +253,7 @@ public class GameTests
     public void TimerCountsDownWrapsAMinuteAndFailsUnlessCompleted()
     {
         Open("level2");
-        GameManager manager = GameManager.Rs;
+        GameManager manager = GameManager.Instance;
         Engine.Run(1);
         Assert.Equal("01:29", manager.timerText.text);
         Engine.Run(30);
@@ -267,13 +267,13 @@ public class GameTests
         Assert.Equal("660x120 BOTTOM_CENTER", Banner());
 
         Open("level2");
-        manager = GameManager.Rs;
+        manager = GameManager.Instance;
         manager.seconds = 0;
         Engine.Run(1);
         Assert.Equal("00:59", manager.timerText.text);
 
         Open("level2");
-        manager = GameManager.Rs;
+        manager = GameManager.Instance;
         Engine.Run(85);
         Park();
         Engine.Run(10);
@@ -323,10 +323,10 @@ public class GameTests
         Ride(first);
         Ride(ground);
         Assert.Equal(first.GetComponent<Transform>().position, bike.position);
-        Assert.False(GameManager.Rs.levelFailMenu.activeSelf);
+        Assert.False(GameManager.Instance.levelFailMenu.activeSelf);
         Ride(ground);
         Engine.Run(1);
-        Assert.True(GameManager.Rs.levelFailMenu.activeSelf);
+        Assert.True(GameManager.Instance.levelFailMenu.activeSelf);
         Assert.Equal(1, Engine.Output.Count(l => l.StartsWith("analytics: LevelFail")));
         Assert.Equal(1, Ads());
         Assert.Equal("660x120 BOTTOM_CENTER", Banner());
@@ -343,7 +343,7 @@ public class GameTests
         Open("LevelSelection");
         Engine.Press(() => Script<levelSelection>().SelectLevel(1));
         Engine.Run(5.1f);
-        GameManager manager = GameManager.Rs;
+        GameManager manager = GameManager.Instance;
         string time = manager.timerText.text;
         Engine.Press(manager.OnPauseClick);
         Assert.True(manager.pauseMenu.activeSelf);
@@ -365,7 +365,7 @@ public class GameTests
         Assert.Equal(0, PlayerPrefs.GetInt("LF"));
         Assert.Equal(0, PlayerPrefs.GetInt("CF"));
         Open("level2");
-        Engine.Press(GameManager.Rs.OnHomeClick);
+        Engine.Press(GameManager.Instance.OnHomeClick);
         Assert.Equal(1, Count("analytics: LevelQuit 1"));
     }
 
@@ -373,7 +373,7 @@ public class GameTests
     public void LevelSettingsHoldTheBikeUntilButtonsArePicked()
     {
         Open("level2");
-        GameManager manager = GameManager.Rs;
+        GameManager manager = GameManager.Instance;
         Engine.Press(manager.OnSettingsClicked);
         Assert.True(manager.settingsPanel.activeSelf);
         Assert.True(Bike().GetComponent<Rigidbody>().isKinematic);
@@ -405,9 +405,9 @@ public class GameTests
         Assert.Equal(5, PlayerPrefs.GetInt("Unlocklevel5"));
 
         Engine.Run(4.9f);
-        Assert.False(GameManager.Rs.levelCompleteMenu.activeSelf);
+        Assert.False(GameManager.Instance.levelCompleteMenu.activeSelf);
         Engine.Run(0.2f);
-        Assert.True(GameManager.Rs.levelCompleteMenu.activeSelf);
+        Assert.True(GameManager.Instance.levelCompleteMenu.activeSelf);
         Engine.Ride(Bike(), GameObject.Find("ParkingSlot"));
         Engine.Run(6);
         Assert.Equal(1250, PlayerPrefs.GetInt("Coins"));
@@ -417,16 +417,16 @@ public class GameTests
     public void RestartReloadsTheLevelFresh()
     {
         Open("level2");
-        GameManager manager = GameManager.Rs;
+        GameManager manager = GameManager.Instance;
         Ride(Script<CPL1>().CheckPoints[0]);
         Engine.Press(manager.OnPauseClick);
         Engine.Press(manager.OnRestartClick);
         Engine.Frame();
         Assert.Equal(2, Count("load: level2"));
-        Assert.NotSame(manager, GameManager.Rs);
+        Assert.NotSame(manager, GameManager.Instance);
         Assert.Equal(0, CPL1.checkPointsIndex);
         Assert.Equal(1, Time.timeScale);
-        Assert.False(GameManager.Rs.pauseMenu.activeSelf);
+        Assert.False(GameManager.Instance.pauseMenu.activeSelf);
     }
 
     [Fact]
@@ -442,8 +442,8 @@ public class GameTests
         Engine.Output.Clear();
         Open("level2");
         Assert.Null(Banner());
-        Engine.Press(GameManager.Rs.OnPauseClick);
-        Engine.Press(GameManager.Rs.OnResumeClick);
+        Engine.Press(GameManager.Instance.OnPauseClick);
+        Engine.Press(GameManager.Instance.OnResumeClick);
         Park();
         Assert.Equal(2, PlayerPrefs.GetInt("Unlocklevel2"));
         Engine.Run(6);
