@@ -172,7 +172,7 @@ public static class Program
         completion.finishCamera = Make("FinishCamera");
         completion.buttonsFalse = new[] { controls };
 
-        CPL1 checkpoints = Make("Checkpoints").AddComponent<CPL1>();
+        CheckPointList checkpoints = Make("Checkpoints").AddComponent<CheckPointList>();
         checkpoints.CheckPoints = new GameObject[3];
         for (int i = 0; i < 3; i++)
         {

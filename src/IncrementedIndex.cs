@@ -25,7 +25,7 @@ public class IncrementedIndex : MonoBehaviour
         {
             // Each trigger entry advances the index. Only the current checkpoint has its collider
             // enabled, so triggers come in order.
-            CPL1.checkPointsIndex++;
+            CheckPointList.checkPointsIndex++;
             playerpos = col.gameObject.GetComponent<Transform>();
         }
 

@@ -72,7 +72,7 @@ public class GameTests
 
     static void PassCheckpoints()
     {
-        foreach (GameObject point in Script<CPL1>().CheckPoints)
+        foreach (GameObject point in Script<CheckPointList>().CheckPoints)
         {
             Ride(point);
         }
@@ -285,12 +285,12 @@ public class GameTests
     public void CheckpointsArePassedInOrderAndRevealTheParkingSlot()
     {
         Open("level2");
-        CPL1 checkpoints = Script<CPL1>();
+        CheckPointList checkpoints = Script<CheckPointList>();
         GameObject[] points = checkpoints.CheckPoints;
         Assert.Equal(new[] { true, false, false }, points.Select(p => p.GetComponent<MeshRenderer>().enabled));
         Assert.Equal(new[] { true, false, false }, points.Select(p => p.GetComponent<BoxCollider>().enabled));
         Ride(points[1]);
-        Assert.Equal(0, CPL1.checkPointsIndex);
+        Assert.Equal(0, CheckPointList.checkPointsIndex);
 
         Ride(points[0]);
         Assert.Equal(new[] { false, true, false }, points.Select(p => p.GetComponent<MeshRenderer>().enabled));
@@ -319,7 +319,7 @@ public class GameTests
         Engine.Run(0.2f);
         Assert.False(body.isKinematic);
 
-        GameObject first = Script<CPL1>().CheckPoints[0];
+        GameObject first = Script<CheckPointList>().CheckPoints[0];
         Ride(first);
         Ride(ground);
         Assert.Equal(first.GetComponent<Transform>().position, bike.position);
@@ -418,13 +418,13 @@ public class GameTests
     {
         Open("level2");
         GameManager manager = GameManager.Instance;
-        Ride(Script<CPL1>().CheckPoints[0]);
+        Ride(Script<CheckPointList>().CheckPoints[0]);
         Engine.Press(manager.OnPauseClick);
         Engine.Press(manager.OnRestartClick);
         Engine.Frame();
         Assert.Equal(2, Count("load: level2"));
         Assert.NotSame(manager, GameManager.Instance);
-        Assert.Equal(0, CPL1.checkPointsIndex);
+        Assert.Equal(0, CheckPointList.checkPointsIndex);
         Assert.Equal(1, Time.timeScale);
         Assert.False(GameManager.Instance.pauseMenu.activeSelf);
     }

@@ -10,7 +10,7 @@ using admob;
 /// Walks the player through CheckPoints one at a time and reveals parkingSlot once every checkpoint
 /// has been passed.
 /// </summary>
-public class CPL1: MonoBehaviour
+public class CheckPointList: MonoBehaviour
 {
     public GameObject[] CheckPoints;
     /// <summary>
