@@ -29,7 +29,7 @@ public class GameManager : MonoBehaviour
     public int minutes;
     public static bool completion;
     public static bool failure;
-    bool coinss;
+    bool coinsPending;
     public int coins;
 
 
@@ -39,13 +39,13 @@ public class GameManager : MonoBehaviour
     /// covers fail. Once an ad is attempted, the flag is cleared even if nothing was ready.
     /// </summary>
     public bool AD_Bool1, AD_Bool2;
-    bool iscom;
+    bool completionPending;
     bool once;
 
     // Use this for initialization
     void Start()
     {
-        iscom = true;
+        completionPending = true;
 
         // The banner is always removed by name before any re-show, so only one "defaultBanner"
         // exists at a time. A purchase that stores 1 in ADSUNLOCK suppresses all ads.
@@ -78,7 +78,7 @@ public class GameManager : MonoBehaviour
             pauseTrue = false;
         }
         Instance = this;
-        coinss = true;
+        coinsPending = true;
         completion = false;
         failure = false;
         failed = false;
@@ -97,20 +97,20 @@ public class GameManager : MonoBehaviour
     void Update()
     {
         ///////LEVEL COMPLETED////////
-        if (completion && iscom)
+        if (completion && completionPending)
         {
-            // iscom makes this block run once, so LevelComplete is scheduled once and not every
-            // frame.
+            // completionPending makes this block run once, so LevelComplete is scheduled once and not
+            // every frame.
             Invoke("LevelComplete", 5);
             // Awards 250 coins once per completion. For example, a stored 1000 becomes 1250.
-            if (coinss)
+            if (coinsPending)
             {
                 coins = PlayerPrefs.GetInt("Coins");
                 coins = coins + 250;
                 PlayerPrefs.SetInt("Coins", coins);
-                coinss = false;
+                coinsPending = false;
             }
-            iscom = false;
+            completionPending = false;
         }
         //////////LEVEL FAILED//////////
         if (failure)
@@ -344,21 +344,21 @@ public class GameManager : MonoBehaviour
 
             GameObject.Find("rigid_bike_fullSusp").GetComponent<Transform>().rotation = FindObjectOfType<IncrementedIndex>().playerpos.rotation;
             // The bike is held kinematic briefly so leftover velocity does not carry over.
-            // Coroutine s releases it after 0.5 s.
+            // Coroutine ReleaseBike releases it after 0.5 s.
             GameObject.Find("rigid_bike_fullSusp").GetComponent<Rigidbody>().isKinematic = true;
-            StartCoroutine(s());
+            StartCoroutine(ReleaseBike());
         }
         if (PlayerPrefs.GetInt("Player") == 1)
         {
             GameObject.Find("rigid_bike").GetComponent<Transform>().position = new Vector3(FindObjectOfType<IncrementedIndex>().playerpos.position.x, FindObjectOfType<IncrementedIndex>().playerpos.position.y, FindObjectOfType<IncrementedIndex>().playerpos.position.z);
             GameObject.Find("rigid_bike").GetComponent<Transform>().rotation = FindObjectOfType<IncrementedIndex>().playerpos.rotation;
             GameObject.Find("rigid_bike").GetComponent<Rigidbody>().isKinematic = true;
-            StartCoroutine(s());
+            StartCoroutine(ReleaseBike());
         }
 
     }
 
-    IEnumerator s()
+    IEnumerator ReleaseBike()
     {
         // WaitForSeconds uses scaled time, so under the near-zero pause timeScale the release is
         // delayed accordingly.

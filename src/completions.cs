@@ -18,11 +18,11 @@ public class completions : MonoBehaviour
     /// <summary>
     /// Stays true until an ad has actually been shown.
     /// </summary>
-    bool Ad_Bool;
+    bool adPending;
     // Use this for initialization
     void Start()
     {
-        Ad_Bool = true;
+        adPending = true;
         finishCamera.SetActive(false);
         flares.SetActive(false);
     }
@@ -33,11 +33,11 @@ public class completions : MonoBehaviour
         {
 			// The ad is skipped when ADSUNLOCK is 1 or after an ad has shown; unlocking and
 			// analytics run on every completion.
-			if (Ad_Bool && PlayerPrefs.GetInt ("ADSUNLOCK") != 1)
+			if (adPending && PlayerPrefs.GetInt ("ADSUNLOCK") != 1)
 			{
 				HeyzapFirst();
 			}
-			completestuf ();
+			RecordCompletion ();
 
             GameManager.completion = true;
             flares.SetActive(true);
@@ -68,7 +68,7 @@ public class completions : MonoBehaviour
     }
 
     /// <summary>
-    /// Tries the ad networks in order and shows only the first one ready. Ad_Bool is cleared only
+    /// Tries the ad networks in order and shows only the first one ready. adPending is cleared only
     /// when an ad shows, so if none is ready, the next Success trigger tries again.
     /// </summary>
     void HeyzapFirst()
@@ -76,21 +76,21 @@ public class completions : MonoBehaviour
         if (Heyzap.HZInterstitialAd.IsAvailable())
         {
             Heyzap.HZInterstitialAd.Show();
-            Ad_Bool = false;
+            adPending = false;
         }
         else if (Advertisement.IsReady())
         {
             Advertisement.Show();
-            Ad_Bool = false;
+            adPending = false;
         }
 		else if (admob.Admob.Instance().isInterstitialReady())
 		{
 			admob.Admob.Instance().showInterstitial();
-			Ad_Bool = false;
+			adPending = false;
 		}
     }
 
-    void completestuf()
+    void RecordCompletion()
     {
         // levelNumber N writes Unlocklevel(N+2) = N+2, e.g. 0 writes Unlocklevel2 = 2. Only 0 to
         // 23 are handled; any other value unlocks nothing.
