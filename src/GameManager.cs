@@ -159,8 +159,7 @@ public class GameManager : MonoBehaviour
                 seconds = 0;
                 failTimer = true;
             }
-            string formattedSeconds = string.Format("{0:00}:{1:00}", minutes, seconds);
-            timerText.text = formattedSeconds;
+            timerText.text = string.Format("{0:00}:{1:00}", minutes, seconds);
 
 
         }
@@ -340,7 +339,7 @@ public class GameManager : MonoBehaviour
 
         if (PlayerPrefs.GetInt("Player") == 0)
         {
-            GameObject.Find("rigid_bike_fullSusp").GetComponent<Transform>().position = new Vector3(FindObjectOfType<IncrementedIndex>().playerpos.position.x, FindObjectOfType<IncrementedIndex>().playerpos.position.y, FindObjectOfType<IncrementedIndex>().playerpos.position.z);
+            GameObject.Find("rigid_bike_fullSusp").GetComponent<Transform>().position = FindObjectOfType<IncrementedIndex>().playerpos.position;
 
             GameObject.Find("rigid_bike_fullSusp").GetComponent<Transform>().rotation = FindObjectOfType<IncrementedIndex>().playerpos.rotation;
             // The bike is held kinematic briefly so leftover velocity does not carry over.
@@ -350,7 +349,7 @@ public class GameManager : MonoBehaviour
         }
         if (PlayerPrefs.GetInt("Player") == 1)
         {
-            GameObject.Find("rigid_bike").GetComponent<Transform>().position = new Vector3(FindObjectOfType<IncrementedIndex>().playerpos.position.x, FindObjectOfType<IncrementedIndex>().playerpos.position.y, FindObjectOfType<IncrementedIndex>().playerpos.position.z);
+            GameObject.Find("rigid_bike").GetComponent<Transform>().position = FindObjectOfType<IncrementedIndex>().playerpos.position;
             GameObject.Find("rigid_bike").GetComponent<Transform>().rotation = FindObjectOfType<IncrementedIndex>().playerpos.rotation;
             GameObject.Find("rigid_bike").GetComponent<Rigidbody>().isKinematic = true;
             StartCoroutine(ReleaseBike());

@@ -73,9 +73,9 @@ public class completions : MonoBehaviour
     /// </summary>
     void HeyzapFirst()
     {
-        if (Heyzap.HZInterstitialAd.IsAvailable())
+        if (HZInterstitialAd.IsAvailable())
         {
-            Heyzap.HZInterstitialAd.Show();
+            HZInterstitialAd.Show();
             adPending = false;
         }
         else if (Advertisement.IsReady())
